@@ -39,12 +39,12 @@ namespace SOLRELIO.GalreVik.Extensions
       return decimal.Round(value.Value, decimales, MidpointRounding.AwayFromZero);
     }
 
-    public static string ToInvariantString(int value)
+    public static string ToInvariantString(this int value)
     {
       return value.ToString();
     }
 
-    public static string ToInvariantString(int? value)
+    public static string ToInvariantString(this int? value)
     {
       if (!value.HasValue)
       {
@@ -54,12 +54,12 @@ namespace SOLRELIO.GalreVik.Extensions
       return ToInvariantString(value.Value);
     }
 
-    public static string ToInvariantString(bool value)
+    public static string ToInvariantString(this bool value)
     {
       return value.ToString();
     }
 
-    public static string ToInvariantString(bool? value)
+    public static string ToInvariantString(this bool? value)
     {
       if (!value.HasValue)
       {
@@ -69,13 +69,13 @@ namespace SOLRELIO.GalreVik.Extensions
       return ToInvariantString(value.Value);
     }
 
-    public static string ToInvariantString(decimal value)
+    public static string ToInvariantString(this decimal value)
     {
       // The invariant culture always uses a dot, so 1234.5m gives "1234.5" whatever the locale.
       return value.ToString(CultureInfo.InvariantCulture);
     }
 
-    public static string ToInvariantString(decimal? value)
+    public static string ToInvariantString(this decimal? value)
     {
       if (!value.HasValue)
       {

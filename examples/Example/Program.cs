@@ -36,6 +36,11 @@ namespace Example
         {
             Verbs["log"] = Log;
             Verbs["cleanup"] = Cleanup;
+            Verbs["mail"] = Mail;
+            Verbs["mailxml"] = MailXml;
+            Verbs["qr"] = Qr;
+            Verbs["vat"] = Vat;
+            Verbs["stock"] = Stock;
         }
     }
 }

@@ -41,6 +41,7 @@ namespace Example
             Verbs["qr"] = Qr;
             Verbs["vat"] = Vat;
             Verbs["stock"] = Stock;
+            Verbs["peppol"] = Peppol;
         }
     }
 }

@@ -42,6 +42,9 @@ namespace Example
             Verbs["vat"] = Vat;
             Verbs["stock"] = Stock;
             Verbs["peppol"] = Peppol;
+            Verbs["event"] = Event;
+            Verbs["image"] = Image;
+            Verbs["clipboard"] = Clipboard;
         }
     }
 }

@@ -45,6 +45,8 @@ namespace Example
             Verbs["event"] = Event;
             Verbs["image"] = Image;
             Verbs["clipboard"] = Clipboard;
+            Verbs["edi"] = Edi;
+            Verbs["crud"] = Crud;
         }
     }
 }

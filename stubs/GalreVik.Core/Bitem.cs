@@ -90,6 +90,12 @@ namespace SOLRELIO.GalreVik.Core.Repositories
       return Saved.TryGetValue(id, out var saved) && saved is T ? (T)saved.Copy() : null;
     }
 
+    /// <summary>Copies of every saved item.</summary>
+    public IEnumerable<T> GetAll()
+    {
+      return Saved.Values.OfType<T>().Select(saved => (T)saved.Copy()).ToList();
+    }
+
     /// <summary>Puts the saved values back into the item; an item never saved stays as it is.</summary>
     public void Reload(T bitem)
     {

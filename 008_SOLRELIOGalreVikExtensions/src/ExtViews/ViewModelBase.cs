@@ -147,7 +147,7 @@ namespace SOLRELIO.GalreVik.Extensions.ExtViews
 		/// <param name="message">Message to pass to other window.</param>
 		/// <param name="tableName">Table name of current row displayed to email.</param>
 		public void SendMessage(string message, string tableName){
-			RaiseCallMethod(MethodName.Close);
+			RaiseCallMethod(MethodName.SendMessage, message, tableName);
 		}
 
 		#region BCrud Commands

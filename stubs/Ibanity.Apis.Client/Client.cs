@@ -22,9 +22,9 @@ namespace Ibanity.Apis.Client
         private string _clientId;
         private string _clientSecret;
 
+        /// <summary>Nothing is sent, so the endpoint is not used.</summary>
         public IbanityServiceBuilder SetEndpoint(string endpoint)
         {
-            new Uri(endpoint);
             return this;
         }
 

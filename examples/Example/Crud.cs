@@ -53,7 +53,9 @@ namespace Example
         private void OnCallMethod(object sender, CallMethodEventArgs args)
         {
             Calls.Add(string.Join(" ", new[] { args.MethodName }.Concat(args.Args.Where(a => !(a is object[])).Select(a => $"{a}"))));
-            var articles = Context.Articles.GetAll().OrderBy(a => a.RefArticle, StringComparer.Ordinal).ToList();
+            // Only the finder calls read the records.
+            var articles = args.MethodName == MethodName.SendMessage || args.MethodName == MethodName.Close
+                ? null : Context.Articles.GetAll().OrderBy(a => a.RefArticle, StringComparer.Ordinal).ToList();
             if (args.MethodName == MethodName.FindBitem)
                 args.Result = articles.FirstOrDefault()?.Id;
             else if (args.MethodName == MethodName.NextBitem)

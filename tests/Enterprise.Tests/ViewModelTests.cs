@@ -59,6 +59,21 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void DuplicateMakesANewRecordWithTheCurrentValues()
+        {
+            ViewModel.Execute("Find", null);
+            ViewModel.Execute("Duplicate", null);
+            Assert.StartsWith("Article - -- Nouveau --", ViewModel.Text);
+            Record.RefArticle = "A101";
+            ViewModel.Execute("Save", null);
+
+            Assert.Equal("SendMessage UpdateNew", _host.Calls.Last());
+            Article original = _host.Context.Articles.Get("A100"), copy = _host.Context.Articles.Get("A101");
+            Assert.Equal(original.Libelle, copy.Libelle);
+            Assert.NotEqual(original.Id, copy.Id);
+        }
+
+        [Fact]
         public void NavigationSavesFirstAndKeepsTheRecordAtTheEnd()
         {
             ViewModel.Execute("Find", null);

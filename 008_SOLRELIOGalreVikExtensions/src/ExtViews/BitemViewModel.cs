@@ -174,7 +174,16 @@ namespace SOLRELIO.GalreVik.Extensions.ExtViews
 		/// <summary>
 		/// Duplicate a Bitem and make a new Bitem in edition.
 		/// </summary>
-		protected override object GetDuplicate() => null;
+		protected override object GetDuplicate() {
+			// Keep the current Bitem's values, but not its Id, in a new Bitem
+			T current = Bitem;
+			NewBitem();
+			foreach (var property in typeof(T).GetProperties())
+				if (property.Name != nameof(Bitem.Id) && property.CanWrite && property.GetSetMethod() != null)
+					property.SetValue(Bitem, property.GetValue(current));
+
+			return Bitem;
+		}
 		#endregion
 
 		#region Private members

@@ -58,7 +58,7 @@ namespace PelvaNix.Com
         PelvaNix.Models.ActionResult result = (PelvaNix.Models.ActionResult) null;
         // Runs the async call on the thread pool and blocks on it, so awaits do not try to resume
         // on the COM caller's thread. Failures surface as AggregateException.
-        Task.Run((Func<Task>) (async () => result = await this._service.ReachabilityCheckAsync(customerReference, (DocumentType)documentType))).Wait();
+        Task.Run((Func<Task>) (async () => result = await this._service.ReachabilityCheckAsync(customerReference, (DocumentType) documentType))).Wait();
         return this.CreatePeppolResult(result, false);
       }
       catch (Exception ex)
@@ -74,7 +74,7 @@ namespace PelvaNix.Com
       {
         this.CheckOpen();
         PelvaNix.Models.ActionResult result = (PelvaNix.Models.ActionResult) null;
-        Task.Run((Func<Task>) (async () => result = await this._service.SendDocumentAsync((DocumentType)documentType, filePath))).Wait();
+        Task.Run((Func<Task>) (async () => result = await this._service.SendDocumentAsync((DocumentType) documentType, filePath))).Wait();
         return this.CreatePeppolResult(result, false);
       }
       catch (Exception ex)
@@ -101,7 +101,7 @@ namespace PelvaNix.Com
             Id = documentId
           };
         PelvaNix.Models.ActionResult result = (PelvaNix.Models.ActionResult) null;
-        Task.Run((Func<Task>) (async () => result = await this._service.GetDocumentAsync((DocumentType)documentType, id))).Wait();
+        Task.Run((Func<Task>) (async () => result = await this._service.GetDocumentAsync((DocumentType) documentType, id))).Wait();
         return this.CreatePeppolResult(result, true);
       }
       catch (Exception ex)

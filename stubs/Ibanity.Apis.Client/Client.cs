@@ -43,8 +43,6 @@ namespace Ibanity.Apis.Client
 
         public IIbanityService Build()
         {
-            if (_certificate == null)
-                throw new InvalidOperationException("A client certificate is required");
             return new IbanityService { EInvoicing = new EInvoicingClient(_clientId, _clientSecret) };
         }
     }

@@ -100,7 +100,6 @@ namespace Ibanity.Apis.Client.Products.eInvoicing
             return Task.FromResult(new PeppolCustomerSearchResponse
             {
                 Id = Guid.NewGuid(),
-                CustomerReference = search.CustomerReference,
                 SupportedDocumentFormats = (participant?.Elements("format") ?? Enumerable.Empty<XElement>()).Select(f => new SupportedDocumentFormat
                 {
                     CustomizationId = (string)f.Attribute("customizationId"),
@@ -221,7 +220,6 @@ namespace Ibanity.Apis.Client.Products.eInvoicing.Models
     public class PeppolCustomerSearchResponse
     {
         public Guid Id { get; set; }
-        public string CustomerReference { get; set; }
         public List<SupportedDocumentFormat> SupportedDocumentFormats { get; set; }
     }
 

@@ -1,12 +1,12 @@
 /*
  * Stand-in server for the two web services that ValraFen calls: the EU VIES VAT number check and
  * the stock web service. It listens on http://127.0.0.1:PORT/ and answers from two data files
- * beside it (or in DATADIR):
+ * beside it:
  *   POST /check-vat-number  {"countryCode":..,"vatNumber":..} -> {"valid":..,"name":..,"address":..}
  *                           from vat.xml; an unknown number is not valid and has no name.
  *   GET  /stock?refArticle=REF (HTTP basic login)  -> JSON array of the article's entries
  *                           from stock.xml; a wrong login gets 401, an unknown article [].
- * Run: mono WebServices.exe PORT [DATADIR]
+ * Run: mono WebServices.exe PORT
  */
 using System;
 using System.Collections.Generic;
@@ -25,8 +25,7 @@ namespace WebServices
 
         public static void Main(string[] args)
         {
-            var dataDir = args.Length > 1 ? args[1] : AppDomain.CurrentDomain.BaseDirectory;
-            Start(int.Parse(args[0]), dataDir);
+            Start(int.Parse(args[0]), AppDomain.CurrentDomain.BaseDirectory);
             Console.WriteLine($"listening on http://127.0.0.1:{args[0]}/");
             System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }
@@ -86,12 +85,10 @@ namespace WebServices
             var company = vat.Elements("company").FirstOrDefault(c =>
                 (string)c.Attribute("country") == query["countryCode"] && (string)c.Attribute("number") == query["vatNumber"]);
             if (company == null)
-                return new { countryCode = query["countryCode"], vatNumber = query["vatNumber"], valid = false };
+                return new { valid = false };
 
             return new
             {
-                countryCode = query["countryCode"],
-                vatNumber = query["vatNumber"],
                 valid = true,
                 name = (string)company.Attribute("name"),
                 address = string.Join("\n", company.Elements("line").Select(l => l.Value))
@@ -104,7 +101,6 @@ namespace WebServices
             if (request.Headers["Authorization"] != "Basic " + login)
             {
                 response.StatusCode = 401;
-                response.AddHeader("WWW-Authenticate", "Basic realm=\"stock\"");
                 return;
             }
 

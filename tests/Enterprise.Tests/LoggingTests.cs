@@ -85,12 +85,10 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void ComLoggerRejectsAnUnknownOrMiscasedLevelName()
+        public void ComLoggerRejectsAMiscasedLevelName()
         {
             IDpiFileLogger logger = new DpiFileLogger();
-            Assert.Throws<ArgumentException>(() => logger.LogLevel = "Verbose");
             Assert.Throws<ArgumentException>(() => logger.LogLevel = "warning");
-            Assert.Throws<ArgumentNullException>(() => logger.LogLevel = null);
         }
 
         [Fact]

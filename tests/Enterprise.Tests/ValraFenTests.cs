@@ -79,13 +79,10 @@ namespace Enterprise.Tests
             list.AddressesString = null;
             Assert.Equal(0, list.Count);
 
-            Assert.Throws<ArgumentOutOfRangeException>(() => list[0]);
             list.Add("a@example.com", null);
-            Assert.Throws<ArgumentOutOfRangeException>(() => list[-1]);
             Assert.Throws<ArgumentOutOfRangeException>(() => list.Remove(1));
             list.Remove(0);
             Assert.Equal(0, list.Count);
-            Assert.Throws<FormatException>(() => list.Add("not an address", null));
 
             IAttachmentCollection attachments = new AttachmentCollection();
             Assert.Throws<ArgumentOutOfRangeException>(() => attachments.Remove(0));

@@ -12,13 +12,11 @@
  */
 namespace Ibanity.Apis.Client
 {
-    using System;
     using System.Security.Cryptography.X509Certificates;
     using Products.eInvoicing;
 
     public class IbanityServiceBuilder
     {
-        private X509Certificate2 _certificate;
         private string _clientId;
         private string _clientSecret;
 
@@ -30,7 +28,8 @@ namespace Ibanity.Apis.Client
 
         public IbanityServiceBuilder AddClientCertificate(string path, string password)
         {
-            _certificate = new X509Certificate2(path, password);
+            // Loaded only to check the password: nothing is sent, so it is not kept.
+            new X509Certificate2(path, password).Dispose();
             return this;
         }
 

@@ -6,6 +6,7 @@ namespace ValraFen
     using System.Diagnostics;
     using System.Runtime.InteropServices;
     using System.Text;
+    using System.Text.RegularExpressions;
 
     /// <summary>
     /// liste de noms avec une adresse mail
@@ -80,9 +81,9 @@ namespace ValraFen
                     return;
                 }
 
-                // Both ',' and ';' act as separators, so a quoted display name that contains a
-                // comma is split apart.
-                string[] tmp = value.Split(new []{',', ';'});
+                // ';' separates the entries, and so does ',' once the entry holds an address, so a
+                // display name that contains a comma ("Dupont, Anne <anne@x.com>") stays whole.
+                string[] tmp = Regex.Split(value, "[;]|(?<=@[^,;]*),");
                 foreach (string adr in tmp)
                 {
                     if (!string.IsNullOrWhiteSpace(adr))

@@ -439,10 +439,10 @@ namespace ValraFen
 
             // Création des répertoires utiles si besoin
             string directoryName = Path.GetDirectoryName(fileName);
-            if (!Directory.Exists(directoryName))
+            // A file name with no directory part gives an empty directoryName: the current
+            // directory, which exists.
+            if (!string.IsNullOrEmpty(directoryName) && !Directory.Exists(directoryName))
             {
-                // A file name with no directory part gives an empty directoryName, on which
-                // Directory.Exists returns false and CreateDirectory throws.
                 Directory.CreateDirectory(directoryName);
             }
 
@@ -476,9 +476,14 @@ namespace ValraFen
                 {
                     // Copie des différents fichiers d'attachements dans le répertoire courant (on enlève le chemin complet)
                     string filename = Path.GetFileName(attachment);
+                    // Only the file name is kept, so a name already taken by another folder's
+                    // attachment gets a number: "a.pdf", then "a_2.pdf".
+                    for (int n = 2; dto.Attachments.Contains(filename); n++)
+                    {
+                        filename = string.Format("{0}_{1}{2}", Path.GetFileNameWithoutExtension(attachment), n, Path.GetExtension(attachment));
+                    }
+
                     string fileTarget = Path.Combine(directoryAttachmentName, filename);
-                    // Only the file name is kept, so two attachments with the same name from
-                    // different folders overwrite each other, and the name is listed twice.
                     File.Copy(attachment, fileTarget, true);
 
                     // Mémorisation du nom dans la collection

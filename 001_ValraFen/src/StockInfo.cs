@@ -58,9 +58,9 @@ namespace ValraFen
         /// <param name="info">BC information à traduire</param>
         internal StockInfo(ValraFen.BC.StockInfo info)
         {
-            // Only the reference, label and the three quantities are copied from info.
             this.RefArticle = info.RefArticle;
             this.Libelle = info.Libelle;
+            this.DelaiLivFou = info.DelaiLivFou;
             // Quantities are doubles, so fractional amounts are kept as they are.
             this.QuStock = info.QuStock;
             this.QuCdeCli = info.QuCdeCli;

@@ -58,9 +58,11 @@ namespace ValraFen
         /// <returns>true si la TVA est valide, sinon false</returns>
         public bool Get(string country, string vatNumber)
         {
-            // All the lookup work happens in BC.VatOnline. Here the result fields are only copied
-            // onto this object.
+            // All the lookup work happens in BC.VatOnline. Here the query and the result fields are
+            // only copied onto this object.
             ValraFen.BC.VatOnline tmp = BC.VatOnline.Get(country, vatNumber);
+            this.Country = country;
+            this.VatNumber = vatNumber;
             this.Name = tmp.Name;
             this.Address = tmp.Address;
             this.ZipCode = tmp.ZipCode;

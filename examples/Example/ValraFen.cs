@@ -80,7 +80,7 @@ namespace Example
             list.Get(args[1], args[2], args[3], args[4]);
             Console.WriteLine($"{list.Count} entrie(s)");
             foreach (IStockInfo info in list)
-                Console.WriteLine($"{info.RefArticle} {info.Libelle}: stock {info.QuStock}, client orders {info.QuCdeCli}, supplier orders {info.QuCdeFou}");
+                Console.WriteLine($"{info.RefArticle} {info.Libelle}: delivery in {info.DelaiLivFou} day(s), stock {info.QuStock}, client orders {info.QuCdeCli}, supplier orders {info.QuCdeFou}");
             return 0;
         }
     }

@@ -109,6 +109,7 @@ namespace WebServices
             {
                 RefArticle = (string)a.Attribute("ref"),
                 Libelle = (string)a.Attribute("libelle"),
+                DelaiLivFou = (int)a.Attribute("delai"),
                 QuStock = (double)a.Attribute("stock"),
                 QuCdeCli = (double)a.Attribute("cdecli"),
                 QuCdeFou = (double)a.Attribute("cdefou")

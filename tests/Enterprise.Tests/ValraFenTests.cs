@@ -66,6 +66,14 @@ namespace Enterprise.Tests
             Assert.Equal("<html>\n<style>b{}</style>\n<body>\n<b>ready</b>\n</body>\n</html>\n", xml.Element("Body").Value.Replace("\r\n", "\n"));
             Assert.Equal("order.txt", xml.Element("Attachments").Element("string").Value);
             Assert.Equal("order 42", File.ReadAllText(Path.Combine(_dir, "out", "Attachments", "m1", "order.txt")));
+
+            // A bare file name is written in the current directory.
+            var current = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = _dir;
+            try { mail.XmlSerializeTo("m2.xml"); }
+            finally { Environment.CurrentDirectory = current; }
+            Assert.True(File.Exists(Path.Combine(_dir, "m2.xml")));
+            Assert.True(File.Exists(Path.Combine(_dir, "Attachments", "m2", "order.txt")));
         }
 
         [Fact]
@@ -76,6 +84,11 @@ namespace Enterprise.Tests
             Assert.Equal(3, list.Count);
             Assert.Equal("a@example.com; b@example.com; Carl <c@example.com>", list.AddressesString);
             Assert.Equal("Carl [c@example.com]", list[2].DisplayText);
+            list.AddressesString = "Dupont, Anne <anne@example.com>, b@example.com";
+            Assert.Equal("Dupont, Anne", list[0].DisplayName);
+            list.AddressesString = list.AddressesString;
+            Assert.Equal(2, list.Count);
+            Assert.Equal("Dupont, Anne <anne@example.com>; b@example.com", list.AddressesString);
             list.AddressesString = null;
             Assert.Equal(0, list.Count);
 
@@ -147,6 +160,7 @@ namespace Enterprise.Tests
             list.Get("B200", url, "shop", "secret");
             var info = Assert.Single(list);
             Assert.Equal("Cheville 8mm", info.Libelle);
+            Assert.Equal(12, info.DelaiLivFou);
             Assert.Equal(12.5, info.QuStock);
             Assert.Equal(0, info.QuCdeCli);
             Assert.Equal(40, info.QuCdeFou);

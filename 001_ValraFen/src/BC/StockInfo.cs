@@ -15,6 +15,9 @@ namespace ValraFen.BC
         public string Libelle { get; set; }
 
         [DataMember]
+        public int DelaiLivFou { get; set; }
+
+        [DataMember]
         public double QuStock { get; set; }
 
         [DataMember]

@@ -12,7 +12,7 @@ namespace ValraFen.BC
     /// </summary>
     /// <remarks>
     /// Le service web répond à GET url?refArticle=... (authentification HTTP basic) par un tableau
-    /// JSON d'objets RefArticle, Libelle, QuStock, QuCdeCli, QuCdeFou.
+    /// JSON d'objets RefArticle, Libelle, DelaiLivFou, QuStock, QuCdeCli, QuCdeFou.
     /// </remarks>
     public class StockInfoList : List<StockInfo>
     {

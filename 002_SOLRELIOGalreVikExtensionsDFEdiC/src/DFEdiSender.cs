@@ -26,7 +26,7 @@ namespace SOLRELIO.GalreVik.Extensions.DFEdiConnector
         {
             _paramSoc = Context.ParamSoc.Get();
 
-            FileNames[0] = Path.Combine(GetGalrevikTempDir(), $"DFEDI-{DateTime.Now:yyyyMMddHHmm}.xml");
+            FileNames[0] = Path.Combine(GetGalrevikTempDir(), $"DFEDI-{DateTime.Now:yyyyMMddHHmm}-{Guid.NewGuid():N}.xml");
 
             var settings = new XmlWriterSettings { Indent = true, Encoding = Encoding.UTF8 };
             _writer = XmlWriter.Create(FileNames[0], settings);
@@ -268,7 +268,7 @@ namespace SOLRELIO.GalreVik.Extensions.DFEdiConnector
                                         WriteElement("DiscountPercent", docItem.PrcRemise);
                                         WriteElement("Discount2Percent", docItem.PrcRemise2);
                                         WriteElement("NetPrice", docItem.PrixNetDev);
-                                        WriteElement("TaxesTotal", document.TotalTaxesDev);
+                                        WriteElement("TaxesTotal", docItem.TotalTaxesDev);
                                         WriteVatNode("Vat", docItem.Tva);
                                         WriteElement("DeliveryDate", docItem.DateLivPrev);
                                         WriteElement("DeliveryRef", docItem.RefLivFou);

@@ -76,6 +76,7 @@ namespace SOLRELIO.GalreVik.Core
     public decimal? PrcRemise { get; set; }
     public decimal? PrcRemise2 { get; set; }
     public decimal? PrixNetDev { get; set; }
+    public decimal? TotalTaxesDev { get; set; }
     public Tva Tva { get; set; }
     public DateTime? DateLivPrev { get; set; }
     public string RefLivFou { get; set; }

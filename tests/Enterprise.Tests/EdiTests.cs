@@ -42,11 +42,11 @@ namespace Enterprise.Tests
                 Journal = new Journal { Code = "V1", TypeJou = new TypeJou { Code = "FAC", AffectCompta = true } },
                 NumDoc = 42, DateDoc = new DateTime(2026, 3, 5), TiersFacAlias = "CLI1", TiersLivAlias = "LIV1",
                 Devise = new Devise { Code = "EUR" }, PrcRemise = 2.5m, MontantRemiseGlobaleDev = 3.125m,
-                DateEcheance = new DateTime(2026, 4, 4), TotalHtvaDev = 121.875m, TotalTtcDev = 148.08m,
+                DateEcheance = new DateTime(2026, 4, 4), TotalTaxesDev = 0.5m, TotalHtvaDev = 121.875m, TotalTtcDev = 148.08m,
                 Items = new List<DocItem>
                 {
-                    new DocItem { TypeTot = DocItemTypeTot.Article, Poste = 1, RefArticle = "A100", RefArtFou = "F-A100", Qu = 1.5m, PrixUnitDev = 50m, PrcRemise = 0m, Tva = vat, Libelle = "Screws" },
-                    new DocItem { TypeTot = DocItemTypeTot.Article, Poste = 2, RefArticle = "B200", RefArtFab = "LAB-B", Qu = 2m, PrixUnitDev = 12.5m, PrcRemise = 10m, Tva = vat, Libelle = "Plugs" },
+                    new DocItem { TypeTot = DocItemTypeTot.Article, Poste = 1, RefArticle = "A100", RefArtFou = "F-A100", Qu = 1.5m, PrixUnitDev = 50m, PrcRemise = 0m, TotalTaxesDev = 0.3m, Tva = vat, Libelle = "Screws" },
+                    new DocItem { TypeTot = DocItemTypeTot.Article, Poste = 2, RefArticle = "B200", RefArtFab = "LAB-B", Qu = 2m, PrixUnitDev = 12.5m, PrcRemise = 10m, TotalTaxesDev = 0.2m, Tva = vat, Libelle = "Plugs" },
                     new DocItem { TypeTot = DocItemTypeTot.CumulTHT, Qu = 3.5m, Libelle = "Subtotal" },
                 }
             };
@@ -108,7 +108,7 @@ namespace Enterprise.Tests
             Assert.Null(document.Element("EarlyPaymentDiscount"));
             Assert.Null(document.Element("PaymentDelay"));
             Assert.Equal("2026-04-04", document.Element("DueDate").Value);
-            Assert.Equal(new[] { "VatExcAmount", "VatIncAmount" }, document.Element("Totals").Elements().Select(e => e.Name.LocalName).ToArray());
+            Assert.Equal(new[] { "TaxesAmount", "VatExcAmount", "VatIncAmount" }, document.Element("Totals").Elements().Select(e => e.Name.LocalName).ToArray());
             Assert.Equal("148.08", document.Element("Totals").Element("VatIncAmount").Value);
 
             var items = document.Element("DocItems").Elements("DocItem").ToArray();
@@ -117,9 +117,11 @@ namespace Enterprise.Tests
             Assert.Equal("FAB-A", items[0].Element("FabArtRef").Value);
             Assert.Equal("1.5", items[0].Element("Quantity").Value);
             Assert.Null(items[0].Element("DiscountPercent"));
+            Assert.Equal("0.3", items[0].Element("TaxesTotal").Value);
             Assert.Equal("21.5", items[0].Element("Vat").Element("Rate").Value);
             Assert.Equal("LAB-B", items[1].Element("FabArtRef").Value);
             Assert.Equal("10", items[1].Element("DiscountPercent").Value);
+            Assert.Equal("0.2", items[1].Element("TaxesTotal").Value);
             Assert.Equal("3.5", items[2].Element("Quantity").Value);
             Assert.Equal("Subtotal", items[2].Element("Description").Value);
 
@@ -158,6 +160,23 @@ namespace Enterprise.Tests
 
             Assert.False(File.Exists(file));
             Assert.True(File.Exists(Path.Combine(_dir, Path.GetFileName(file))));
+        }
+
+        [Fact]
+        public void TwoSendersOfTheSameMinuteWriteTwoFiles()
+        {
+            using (var first = Create(_client, TypeTiersEnum.Client))
+            using (var second = Create(_client, TypeTiersEnum.Client))
+            {
+                foreach (var sender in new[] { first, second })
+                {
+                    sender.AddDoc(_document);
+                    sender.Commit();
+                    sender.Send("EDI", "x");
+                }
+            }
+
+            Assert.Equal(2, Directory.GetFiles(_dir, "DFEDI-*.xml").Length);
         }
 
         [Fact]
@@ -213,7 +232,7 @@ namespace Enterprise.Tests
                 Assert.Contains("To: \"Client One\" <edi@client.example>", mail);
                 Assert.Contains("Subject: EDI documents", mail);
                 Assert.Contains("Disposition-Notification-To:", mail);
-                Assert.Matches("filename=DFEDI-\\d{12}\\.xml", mail);
+                Assert.Matches("filename=DFEDI-\\d{12}-[0-9a-f]{32}\\.xml", mail);
             }
 
             _client.Client.EnvDfediMode = (EnvEdocMode)99;

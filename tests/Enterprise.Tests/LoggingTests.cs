@@ -40,6 +40,14 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void ThreadsLoggingAtTheSameMomentLoseNoEntry()
+        {
+            var logger = NewLogger(LogLevel.Trace);
+            System.Threading.Tasks.Parallel.For(0, 200, i => logger.LogInformation("entry " + i));
+            Assert.Equal(200, File.ReadAllLines(logger.GetLogFile()).Length);
+        }
+
+        [Fact]
         public void NoneWritesNothingAndAnEmptyExceptionTextWritesNoBlock()
         {
             var logger = NewLogger(LogLevel.None);

@@ -5,6 +5,7 @@ using System.IO;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Text;
+using System.Threading;
 
 namespace TorlaLor.Logging
 {
@@ -143,12 +144,25 @@ namespace TorlaLor.Logging
             }
 
             // The file is opened and closed on every call, so each entry reaches disk at once and
-            // the file is not held between calls.
-            using (var sw = new StreamWriter(file, append: true, encoding: Encoding.UTF8))
+            // the file is not held between calls. While another thread or process of the same user
+            // writes to it, the open fails with a sharing violation (0x80070020) and is tried again
+            // a little later, for up to 5 seconds.
+            for (int attempt = 1; ; attempt++)
             {
-                sw.WriteLine(text);
-                sw.Flush();
-                sw.Close();
+                try
+                {
+                    using (var sw = new StreamWriter(file, append: true, encoding: Encoding.UTF8))
+                    {
+                        sw.WriteLine(text);
+                        sw.Flush();
+                        sw.Close();
+                    }
+                    return;
+                }
+                catch (IOException ex) when (ex.HResult == unchecked((int)0x80070020) && attempt < 250)
+                {
+                    Thread.Sleep(20);
+                }
             }
         }
 

@@ -41,7 +41,7 @@ namespace SOLRELIO.GalreVik.Extensions
 
     public static string ToInvariantString(this int value)
     {
-      return value.ToString();
+      return value.ToString(CultureInfo.InvariantCulture);
     }
 
     public static string ToInvariantString(this int? value)

@@ -94,6 +94,9 @@ namespace Enterprise.Tests
         [Fact]
         public void MessagesReachTheHostAndReloadAnUnchangedRecord()
         {
+            ViewModel.MessageReceive("Update", null, 0);
+            Assert.Null(ViewModel.DataItem);
+
             ViewModel.Execute("Find", null);
             _host.Context.Save(new Article { Id = Record.Id, RefArticle = "A100", Libelle = "Saved elsewhere" });
             ViewModel.SendMessage("Update", "Article");

@@ -76,10 +76,10 @@ namespace SOLRELIO.GalreVik.Extensions.ExtViews
             // that we have received this message after saving the Bitem to database, so it isn't modified anymore
             if (message == "Update" || message == "UpdateNew" || message == "Delete")
             {
-                // Only a record with no unsaved edits that already exists is reloaded through
+                // Only a loaded record with no unsaved edits that already exists is reloaded through
                 // Undo, so pending user edits and new records are never overwritten by another
-                // window's change.
-                if (!IsChanged && !IsNew)
+                // window's change, and a window with no record has nothing to reload.
+                if (DataItem != null && !IsChanged && !IsNew)
                     Undo();
             }
         }

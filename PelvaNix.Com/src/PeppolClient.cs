@@ -21,7 +21,7 @@ namespace PelvaNix.Com
 
     public PeppolClient()
     {
-      this._logger = (ILogger)new FileLogger<PeppolClient>();
+      this._logger = new FileLogger<PeppolClient>();
     }
 
     public void Open(
@@ -55,10 +55,10 @@ namespace PelvaNix.Com
       try
       {
         this.CheckOpen();
-        PelvaNix.Models.ActionResult result = (PelvaNix.Models.ActionResult) null;
+        ActionResult result = null;
         // Runs the async call on the thread pool and blocks on it, so awaits do not try to resume
         // on the COM caller's thread. Failures surface as AggregateException.
-        Task.Run((Func<Task>) (async () => result = await this._service.ReachabilityCheckAsync(customerReference, (DocumentType) documentType))).Wait();
+        Task.Run(async () => result = await this._service.ReachabilityCheckAsync(customerReference, (DocumentType) documentType)).Wait();
         return this.CreatePeppolResult(result, false);
       }
       catch (Exception ex)
@@ -73,8 +73,8 @@ namespace PelvaNix.Com
       try
       {
         this.CheckOpen();
-        PelvaNix.Models.ActionResult result = (PelvaNix.Models.ActionResult) null;
-        Task.Run((Func<Task>) (async () => result = await this._service.SendDocumentAsync((DocumentType) documentType, filePath))).Wait();
+        ActionResult result = null;
+        Task.Run(async () => result = await this._service.SendDocumentAsync((DocumentType) documentType, filePath)).Wait();
         return this.CreatePeppolResult(result, false);
       }
       catch (Exception ex)
@@ -100,8 +100,8 @@ namespace PelvaNix.Com
             DocStatus = PeppolDocStatus.Invalid,
             Id = documentId
           };
-        PelvaNix.Models.ActionResult result = (PelvaNix.Models.ActionResult) null;
-        Task.Run((Func<Task>) (async () => result = await this._service.GetDocumentAsync((DocumentType) documentType, id))).Wait();
+        ActionResult result = null;
+        Task.Run(async () => result = await this._service.GetDocumentAsync((DocumentType) documentType, id)).Wait();
         return this.CreatePeppolResult(result, true);
       }
       catch (Exception ex)
@@ -116,9 +116,9 @@ namespace PelvaNix.Com
       try
       {
         this.CheckOpen();
-        ActionResult<PelvaNix.Models.SupplierInfo> result = (ActionResult<PelvaNix.Models.SupplierInfo>) null;
+        ActionResult<SupplierInfo> result = null;
         // new Guid throws FormatException for a malformed supplierId.
-        Task.Run((Func<Task>) (async () => result = await this._service.GetSupplierAsync(new Guid(supplierId)))).Wait();
+        Task.Run(async () => result = await this._service.GetSupplierAsync(new Guid(supplierId))).Wait();
         return this.CreatePeppolSupplierResult(result);
       }
       catch (Exception ex)
@@ -133,7 +133,7 @@ namespace PelvaNix.Com
     /// CliNotFound otherwise. Any other status casts DocStatus straight across, so both enums must
     /// keep matching numeric values.
     /// </summary>
-    private PeppolResult CreatePeppolResult(PelvaNix.Models.ActionResult result, bool readDoc)
+    private PeppolResult CreatePeppolResult(ActionResult result, bool readDoc)
     {
       return new PeppolResult()
       {
@@ -144,18 +144,18 @@ namespace PelvaNix.Com
       };
     }
 
-    private PeppolSupplierResult CreatePeppolSupplierResult(ActionResult<PelvaNix.Models.SupplierInfo> result)
+    private PeppolSupplierResult CreatePeppolSupplierResult(ActionResult<SupplierInfo> result)
     {
       return new PeppolSupplierResult()
       {
         Success = result.Success,
         ErrorText = result.ErrorText,
         RequestId = result.RequestId,
-        Status = string.Format("{0}", (object) result.StatusCode),
-        SupplierId = string.Format("{0}", (object) result.Content?.Id),
+        Status = string.Format("{0}", result.StatusCode),
+        SupplierId = string.Format("{0}", result.Content?.Id),
         VatNumber = result.Content?.VatNumber,
         EnterpriseNumber = result.Content?.EnterpriseNumber,
-        Names = result.Content != null ? string.Join("; ", result.Content.Names) : (string) null,
+        Names = result.Content != null ? string.Join("; ", result.Content.Names) : null,
         IsPeppolReceiver = result.Content?.IsPeppolReceiver ?? false
       };
     }

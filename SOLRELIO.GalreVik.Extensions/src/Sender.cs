@@ -86,7 +86,7 @@ namespace SOLRELIO.GalreVik.Extensions
           if (encrypted)
           {
             // Forcer TLS v1.2 et TLS v1.3
-            SetSecurityProtocolType((System.Net.SecurityProtocolType)(0xc00 | 0x3000));
+            SetSecurityProtocolType(System.Net.SecurityProtocolType.Tls12 | System.Net.SecurityProtocolType.Tls13);
           }
           client.EnableSsl = encrypted;
 

@@ -107,7 +107,7 @@ namespace ValraFen
         {
             // The list enumerator is returned boxed as the non-generic IEnumerator, which is what
             // the COM enumeration member (DispId -4) expects.
-            return (IEnumerator)this._list.GetEnumerator();
+            return this._list.GetEnumerator();
         }
 
         #endregion

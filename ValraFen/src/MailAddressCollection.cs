@@ -178,7 +178,7 @@ namespace ValraFen
         /// <returns>un IEnumerator</returns>
         public IEnumerator GetEnumerator()
         {
-            return (IEnumerator)this._list.GetEnumerator();
+            return this._list.GetEnumerator();
         }
 
         #endregion

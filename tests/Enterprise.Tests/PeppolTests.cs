@@ -112,7 +112,7 @@ namespace Enterprise.Tests
             Assert.Equal("NV Example Trading; Example Trading", supplier.Names);
             Assert.True(supplier.IsPeppolReceiver);
 
-            var unknown = (PeppolSupplierResult)_client.GetSupplier(Guid.NewGuid().ToString());
+            var unknown = _client.GetSupplier(Guid.NewGuid().ToString());
             Assert.False(unknown.Success);
             Assert.Equal("NotFound", unknown.Status);
             Assert.Null(unknown.Names);

@@ -17,9 +17,7 @@ namespace DPLib2
             var r = vbColor & 255;
             var g = (vbColor & 65280) >> 8;
             var b = (vbColor & 16711680) >> 16;
-            var color = Color.FromArgb(r, g, b);
-
-            return color;
+            return Color.FromArgb(r, g, b);
         }
 
         /// <summary>
@@ -27,8 +25,7 @@ namespace DPLib2
         /// </summary>
         public static int ToVbColor(this Color color)
         {
-            var vb = color.R | color.G << 8 | color.B << 16;
-            return vb;
+            return color.R | color.G << 8 | color.B << 16;
         }
     }
 }

@@ -85,8 +85,7 @@ namespace DPLib2
             // ImageConverter writes the image to an encoded byte array, so callers receive encoded
             // bytes, not raw pixels.
             var converter = new ImageConverter();
-            var ret = (byte[])converter.ConvertTo(img, typeof(byte[]));
-            return ret;
+            return (byte[])converter.ConvertTo(img, typeof(byte[]));
         }
 
         public bool GetDataPresent(string format)
@@ -124,9 +123,8 @@ namespace DPLib2
         /// </summary>
         public byte[] GetVFile(int index)
         {
-            var ret = _dataObject.GetVFile(index);
             // ToArray copies the stream content into a byte array that a COM caller can marshal.
-            return ret.ToArray();
+            return _dataObject.GetVFile(index).ToArray();
         }
 
         public string SaveVFileAs(int index, string outFile)

@@ -224,7 +224,7 @@ namespace SOLRELIO.GalreVik.Extensions.DFEdiConnector
                     WriteElement("VatIncAmount", document.TotalTtcDev);
                 }
 
-                using (var docItemsTag = new XmlTag(_writer, "DocItems"))
+                using (new XmlTag(_writer, "DocItems"))
                 {
                     foreach (var docItem in document.Items)
                     {

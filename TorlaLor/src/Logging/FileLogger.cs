@@ -173,8 +173,7 @@ namespace TorlaLor.Logging
             // One file per day, app and Windows user, e.g. 2024-03-01-MyApplication-jdoe.log, so
             // users do not share a file.
             var logFileName = $"{DateTime.Today:yyyy-MM-dd}-{AppName}-{userName}.log";
-            var logFile = Path.Combine(GetLogDir(), logFileName);
-            return logFile;
+            return Path.Combine(GetLogDir(), logFileName);
         }
 
         public string GetLogDir()

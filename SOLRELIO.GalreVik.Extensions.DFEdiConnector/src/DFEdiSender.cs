@@ -111,7 +111,7 @@ namespace SOLRELIO.GalreVik.Extensions.DFEdiConnector
         {
             // For journals whose type affects accounting, the party written is the invoicing
             // tiers. For all other journals it is the delivery tiers.
-            var isCmd = document.Journal.TypeJou.AffectCompta;
+            var affectCompta = document.Journal.TypeJou.AffectCompta;
 
             using (new XmlTag(_writer, "Document"))
             {
@@ -120,7 +120,7 @@ namespace SOLRELIO.GalreVik.Extensions.DFEdiConnector
 
                 using (new XmlTag(_writer, TypeTiers == TypeTiersEnum.Client ? "Customer" : "Supplier"))
                 {
-                    var tiers = isCmd ? document.TiersFac : document.TiersLiv;
+                    var tiers = affectCompta ? document.TiersFac : document.TiersLiv;
                     WriteElement("ID", tiers.Alias, true);
                     WriteElement("Name", tiers.Nom, true);
                     WriteElement("Address", tiers.Adresse, true);
@@ -135,7 +135,7 @@ namespace SOLRELIO.GalreVik.Extensions.DFEdiConnector
                 // DeliveryParty is written only for accounting journals and only when the delivery
                 // tiers is a different object from the invoicing tiers. For other journals the
                 // delivery tiers is already the main party.
-                if (isCmd && document.TiersLiv != document.TiersFac)
+                if (affectCompta && document.TiersLiv != document.TiersFac)
                 {
                     using (new XmlTag(_writer, "DeliveryParty"))
                     {
@@ -244,17 +244,17 @@ namespace SOLRELIO.GalreVik.Extensions.DFEdiConnector
                                         // For a client partner the article reference sent is our
                                         // own. For a supplier it is the supplier's reference when
                                         // one is set, falling back to ours.
-                                        var ourArticle = TypeTiers == TypeTiersEnum.Client ? docItem.RefArticle : (!string.IsNullOrEmpty(docItem.RefArtFou) ? docItem.RefArtFou : docItem.RefArticle);
+                                        var supArtRef = TypeTiers == TypeTiersEnum.Client ? docItem.RefArticle : (!string.IsNullOrEmpty(docItem.RefArtFou) ? docItem.RefArtFou : docItem.RefArticle);
 
                                         var article = Context.Articles.Get(docItem.RefArticle);
                                         // A manufacturer reference set on the line wins over the
                                         // one stored on the article record.
-                                        var labPartNo = !string.IsNullOrEmpty(docItem.RefArtFab) ? docItem.RefArtFab : article?.RefArtFab;
+                                        var fabArtRef = !string.IsNullOrEmpty(docItem.RefArtFab) ? docItem.RefArtFab : article?.RefArtFab;
 
                                         WriteElement("DocItemType", "Item", true);
                                         WriteElement("PostNumber", docItem.Poste);
-                                        WriteElement("SupArtRef", ourArticle);
-                                        WriteElement("FabArtRef", labPartNo);
+                                        WriteElement("SupArtRef", supArtRef);
+                                        WriteElement("FabArtRef", fabArtRef);
                                         WriteElement("VentilCode1", docItem.CodeVentil1);
                                         WriteElement("VentilCode2", docItem.CodeVentil2);
                                         WriteElement("VentilCode3", docItem.CodeVentil3);

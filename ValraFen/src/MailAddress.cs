@@ -68,20 +68,20 @@ namespace ValraFen
         /// <param name="displayName">le nom associé à l'adresse</param>
         internal MailAddress(string address, string displayName)
         {
-            System.Net.Mail.MailAddress tmp;
+            System.Net.Mail.MailAddress parsed;
             if (String.IsNullOrEmpty(displayName))
             {
                 // The framework parser validates the address and throws FormatException when it is
                 // malformed, so an instance never holds an unparsed address.
-                tmp = new System.Net.Mail.MailAddress(address);
+                parsed = new System.Net.Mail.MailAddress(address);
             }
             else
             {
-                tmp = new System.Net.Mail.MailAddress(address, displayName);
+                parsed = new System.Net.Mail.MailAddress(address, displayName);
             }
 
-            this.Address = tmp.Address;
-            this.DisplayName = tmp.DisplayName;
+            this.Address = parsed.Address;
+            this.DisplayName = parsed.DisplayName;
         }
     }
 }

@@ -52,7 +52,7 @@ namespace ValraFen
         {
             get
             {
-                StringBuilder tmp = new StringBuilder();
+                StringBuilder text = new StringBuilder();
                 bool isFirst = true;
                 // The foreach casts each entry to the concrete MailAddress. This holds only
                 // because Add always stores that type.
@@ -62,13 +62,13 @@ namespace ValraFen
                     {
                         // Entries are joined with "; ", with no separator before the first one. An
                         // empty list gives "".
-                        tmp.Append("; ");
+                        text.Append("; ");
                     }
-                    tmp.Append(address.MailText);
+                    text.Append(address.MailText);
                     isFirst = false;
                 }
 
-                return tmp.ToString();
+                return text.ToString();
             }
 
             set
@@ -83,8 +83,8 @@ namespace ValraFen
 
                 // ';' separates the entries, and so does ',' once the entry holds an address, so a
                 // display name that contains a comma ("Dupont, Anne <anne@x.com>") stays whole.
-                string[] tmp = Regex.Split(value, "[;]|(?<=@[^,;]*),");
-                foreach (string adr in tmp)
+                string[] entries = Regex.Split(value, "[;]|(?<=@[^,;]*),");
+                foreach (string adr in entries)
                 {
                     if (!string.IsNullOrWhiteSpace(adr))
                     {
@@ -104,19 +104,19 @@ namespace ValraFen
         {
             get
             {
-                StringBuilder tmp = new StringBuilder();
+                StringBuilder text = new StringBuilder();
                 bool isFirst = true;
                 foreach (MailAddress address in this._list)
                 {
                     if (!isFirst)
                     {
-                        tmp.Append("; ");
+                        text.Append("; ");
                     }
-                    tmp.Append(address.DisplayText);
+                    text.Append(address.DisplayText);
                     isFirst = false;
                 }
 
-                return tmp.ToString();
+                return text.ToString();
             }
         }
 

@@ -308,11 +308,11 @@ namespace ValraFen
                     {
                         string domaine = string.Empty;
                         string userName = this.SmtpUsername;
-                        string[] tmp = userName.Split(new char[] { '\\' });
-                        if (tmp.Length > 1)
+                        string[] tokens = userName.Split(new char[] { '\\' });
+                        if (tokens.Length > 1)
                         {
-                            domaine = tmp[0];
-                            userName = tmp[1];
+                            domaine = tokens[0];
+                            userName = tokens[1];
                         }
                         if (string.IsNullOrEmpty(domaine))
                         {

@@ -45,10 +45,10 @@ namespace ValraFen
         public byte[] CreateQrPhoneNumber(string phoneNumber)
         {
             // QRCoder's payload generator builds the "tel:" content from the number as given.
-            QRCoder.PayloadGenerator.PhoneNumber tmp = new QRCoder.PayloadGenerator.PhoneNumber(phoneNumber);
+            QRCoder.PayloadGenerator.PhoneNumber payload = new QRCoder.PayloadGenerator.PhoneNumber(phoneNumber);
             using (QRCodeGenerator qrGenerator = new QRCodeGenerator())
             {
-                using (QRCodeData qrCodeData = qrGenerator.CreateQrCode(tmp, QRCodeGenerator.ECCLevel.Q))
+                using (QRCodeData qrCodeData = qrGenerator.CreateQrCode(payload, QRCodeGenerator.ECCLevel.Q))
                 {
                     using (BitmapByteQRCode code = new BitmapByteQRCode(qrCodeData))
                     {
@@ -68,14 +68,14 @@ namespace ValraFen
         public byte[] CreateQrMail(string mailAddress, string subject, string message)
         {
             // MAILTO encoding produces a mailto: URI that carries the subject and body.
-            QRCoder.PayloadGenerator.Mail tmp = new QRCoder.PayloadGenerator.Mail(
+            QRCoder.PayloadGenerator.Mail payload = new QRCoder.PayloadGenerator.Mail(
                 mailAddress, 
                 subject, 
                 message, 
                 QRCoder.PayloadGenerator.Mail.MailEncoding.MAILTO);
             using (QRCodeGenerator qrGenerator = new QRCodeGenerator())
             {
-                using (QRCodeData qrCodeData = qrGenerator.CreateQrCode(tmp, QRCodeGenerator.ECCLevel.Q))
+                using (QRCodeData qrCodeData = qrGenerator.CreateQrCode(payload, QRCodeGenerator.ECCLevel.Q))
                 {
                     using (BitmapByteQRCode code = new BitmapByteQRCode(qrCodeData))
                     {
@@ -102,7 +102,7 @@ namespace ValraFen
         {
             // The double amount is converted to decimal. The Girocode generator validates the
             // IBAN, BIC, amount and text lengths and throws on invalid values.
-            QRCoder.PayloadGenerator.Girocode tmp = new QRCoder.PayloadGenerator.Girocode(
+            QRCoder.PayloadGenerator.Girocode payload = new QRCoder.PayloadGenerator.Girocode(
                 iban,
                 bic,
                 name,
@@ -114,7 +114,7 @@ namespace ValraFen
             {
                 // No ECC level is passed here: the Girocode payload supplies its own level, which
                 // is M as the EPC format requires.
-                using (QRCodeData qrCodeData = qrGenerator.CreateQrCode(tmp))
+                using (QRCodeData qrCodeData = qrGenerator.CreateQrCode(payload))
                 {
                     using (BitmapByteQRCode code = new BitmapByteQRCode(qrCodeData))
                     {

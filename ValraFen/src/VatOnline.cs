@@ -60,15 +60,15 @@ namespace ValraFen
         {
             // All the lookup work happens in BC.VatOnline. Here the query and the result fields are
             // only copied onto this object.
-            ValraFen.BC.VatOnline tmp = BC.VatOnline.Get(country, vatNumber);
+            ValraFen.BC.VatOnline result = BC.VatOnline.Get(country, vatNumber);
             this.Country = country;
             this.VatNumber = vatNumber;
-            this.Name = tmp.Name;
-            this.Address = tmp.Address;
-            this.ZipCode = tmp.ZipCode;
-            this.City = tmp.City;
+            this.Name = result.Name;
+            this.Address = result.Address;
+            this.ZipCode = result.ZipCode;
+            this.City = result.City;
             // The return value equals IsValid, so callers can test either one.
-            this.IsValid = tmp.IsValid;
+            this.IsValid = result.IsValid;
             return this.IsValid;
         }
     }

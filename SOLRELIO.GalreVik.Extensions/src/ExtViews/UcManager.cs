@@ -25,10 +25,10 @@ namespace SOLRELIO.GalreVik.Extensions.ExtViews
 		/// <returns>The ElementHost integrating the WPF UserControl.</returns>
 		public static System.Windows.Forms.Control GetUserControl(string className, string assemblyPath, Context context, out ViewModelBase viewModel){
 			// Instantiation of the UserControl
-			var wfp = AssemblyHelper.CreateInstanceByName<UserControl>(Path.GetFullPath(assemblyPath), className);
+			var userControl = AssemblyHelper.CreateInstanceByName<UserControl>(Path.GetFullPath(assemblyPath), className);
 
 			// Instantiation of the ViewModel
-			viewModel = (ViewModelBase) wfp.DataContext;
+			viewModel = (ViewModelBase) userControl.DataContext;
 			
 			// The UserControl must create its own view model as its DataContext; a null one stops
 			// loading with the ErrViewMustCreateViewModel message, and a DataContext of another
@@ -43,19 +43,19 @@ namespace SOLRELIO.GalreVik.Extensions.ExtViews
 			var host = new ElementHost();
 
 			// Adjust Winform window size to WPF window size, with Dpi scale
-			wfp.Measure(new System.Windows.Size(double.PositiveInfinity, double.PositiveInfinity));
+			userControl.Measure(new System.Windows.Size(double.PositiveInfinity, double.PositiveInfinity));
 			// A Graphics object for the zero window handle reads the desktop's DPI, which converts
 			// WPF units of 1/96 inch into pixels.
-			using (var gr = Graphics.FromHwnd(IntPtr.Zero)){
+			using (var graphics = Graphics.FromHwnd(IntPtr.Zero)){
 				// Example: a desired width of 400 at 144 DPI gives 400 * 144 / 96 = 600 pixels;
 				// the int cast drops any fraction.
-				var wid = (int) (wfp.DesiredSize.Width  * gr.DpiX / 96);
-				var hei = (int) (wfp.DesiredSize.Height * gr.DpiY / 96);
-				host.Size = new System.Drawing.Size(wid, hei);
+				var width = (int) (userControl.DesiredSize.Width  * graphics.DpiX / 96);
+				var height = (int) (userControl.DesiredSize.Height * graphics.DpiY / 96);
+				host.Size = new System.Drawing.Size(width, height);
 			}
 
 			// Integrate WPF Window
-			host.Child = wfp;
+			host.Child = userControl;
 			return host;
 		}
     }

@@ -59,13 +59,13 @@ namespace SOLRELIO.GalreVik.Extensions.Wpf
       }
 
       // Suppression des espaces.
-      var tmp = Regex.Replace(value, "\\s", "").ToUpper();
+      var compact = Regex.Replace(value, "\\s", "").ToUpper();
 
       // A space goes before every fifth character, so "ab12 cdef3456 7" becomes "AB12 CDEF 3456
       // 7", with the last group holding what remains.
       var result = new StringBuilder();
       int groupCount = 0;
-      foreach (char c in tmp)
+      foreach (char c in compact)
       {
         if (groupCount == 4)
         {

@@ -1,5 +1,5 @@
 /*
- * The caller's part for the libraries: one short verb per job group, each going through the
+ * The caller's part for the libraries: one short verb per kind of call, each going through the
  * library as its caller does (COM interfaces for the COM-visible parts, the ERP's calls for the
  * extensions). Run with: mono Example.exe VERB ARGS...
  */

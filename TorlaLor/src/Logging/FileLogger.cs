@@ -1,4 +1,3 @@
-// Logging/FileLogger.cs
 using System;
 using System.Configuration;
 using System.IO;
